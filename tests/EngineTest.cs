@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using InstallAssistant;
 using InstallAssistant.Configuration;
 using InstallAssistant.Msi;
 using Xunit;

@@ -74,7 +74,7 @@ namespace InstallAssistant.Tests
         public void MsiInstallFailureStopsTheLaterTasks()
         {
             File.WriteAllText("broken.msi", "ProductName=No product code");
-            string later = Package("later.msi", "1.0");
+            Package("later.msi", "1.0");
             InstallTask laterTask = new InstallTask { UseMsiExec = true, PathToExe = "later.msi" };
 
             Assert.Contains("Install failed", Run(new InstallTask { UseMsiExec = true, PathToExe = "broken.msi" }, laterTask));

@@ -190,15 +190,14 @@ unsigned int MsiGetProductInfo(const char *productCode, const char *property, ch
 unsigned int MsiEnumRelatedProducts(const char *upgradeCode, int reserved, int index, char *productBuf)
 {
   struct dirent **entries;
-  const char *dir = store_dir();
-  int count = scandir(dir, &entries, NULL, alphasort);
+  int count = scandir(store_dir(), &entries, NULL, alphasort);
   unsigned int result = ERROR_NO_MORE_ITEMS;
   int found = 0;
 
   for (int i = 0; i < count; i++)
   {
     char path[4096];
-    snprintf(path, sizeof path, "%s/%s", dir, entries[i]->d_name);
+    product_path(entries[i]->d_name, path, sizeof path);
     char *record = entries[i]->d_type == DT_REG ? read_file(path) : NULL;
     if (result != ERROR_SUCCESS && record != NULL && is_set(record, "UpgradeCode", upgradeCode, "\r\n") && found++ == index)
     {
