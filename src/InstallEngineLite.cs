@@ -195,6 +195,14 @@ namespace InstallAssistant
                 Process installerProcess = Utility.StartProcess(fullyQualifiedPath, task.Arguments, waitForExit: true, workingDirectory: Environment.CurrentDirectory);
                 installerProcess.WaitForExit();
 
+                if (installerProcess.ExitCode != 0)
+                {
+                    InstallLogger.Instance.Log(string.Format("Install task {0} failed. Exit code: {1}", task.Description, installerProcess.ExitCode),
+                        includeInUI: true,
+                        messageType: LogMessageType.Error);
+                    return InstallResults.Failed;
+                }
+
                 InstallLogger.Instance.Log(string.Format("Install task {0} completed", task.Description), true);
             }
 
@@ -261,14 +269,16 @@ namespace InstallAssistant
 
             try
             {
-                WebClient client = new WebClient();
                 var downloadFileName = Path.GetFileName(installTask.DownloadUrl);
                 var downloadFullFilePath = Path.Combine(Environment.CurrentDirectory, Path.GetDirectoryName(installTask.PathToExe));
                 Directory.CreateDirectory(downloadFullFilePath);
                 
                 if (!File.Exists(Path.Combine(downloadFullFilePath, downloadFileName)))
                 {
-                    client.DownloadFile(installTask.DownloadUrl, Path.Combine(downloadFullFilePath, downloadFileName));
+                    using (WebClient client = new WebClient())
+                    {
+                        client.DownloadFile(installTask.DownloadUrl, Path.Combine(downloadFullFilePath, downloadFileName));
+                    }
                 }
 
                 // If the download is a zip, extract it unless it was extracted already
@@ -365,6 +375,11 @@ namespace InstallAssistant
                                     _promptForReboot = true;
                                 }
                                 break;                        
+
+                            default:
+                                InstallLogger.Instance.Log(string.Format("An unknown error has occured while processing uninstall task {0}. MSI Return Code: {1}", uninstallTask.Description, result.ToString()), true,
+                                    messageType: LogMessageType.Error);
+                                return InstallResults.Failed;
                         }
                     }
                     else if (!string.IsNullOrEmpty(uninstallTask.TargetVersion))
@@ -407,6 +422,10 @@ namespace InstallAssistant
                                     messageType: result == MsiReturnCodes.Success ? LogMessageType.Normal
                                                                          : (uninstallTask.FailIfProductNotFound ? LogMessageType.Error : LogMessageType.Warning));
 
+                                if (result != MsiReturnCodes.Success && result != MsiReturnCodes.RebootRequired && uninstallTask.FailIfProductNotFound)
+                                {
+                                    return InstallResults.Failed;
+                                }
                             }
                             else
                             {
@@ -450,7 +469,15 @@ namespace InstallAssistant
                         Environment.CurrentDirectory));
 
                     InstallLogger.Instance.Log("Uninstall task started. Please wait...", true);
-                    Utility.StartProcess(fullyQualifiedPath, uninstallTask.Arguments, waitForExit: true, workingDirectory: Environment.CurrentDirectory);
+                    Process uninstallerProcess = Utility.StartProcess(fullyQualifiedPath, uninstallTask.Arguments, waitForExit: true, workingDirectory: Environment.CurrentDirectory);
+
+                    if (uninstallerProcess.ExitCode != 0)
+                    {
+                        InstallLogger.Instance.Log(string.Format("Uninstall task {0} failed. Exit code: {1}", uninstallTask.Description, uninstallerProcess.ExitCode),
+                            includeInUI: true,
+                            messageType: LogMessageType.Error);
+                        return InstallResults.Failed;
+                    }
 
                     InstallLogger.Instance.Log(string.Format("Uninstall task {0} completed", uninstallTask.Description), true);
                 }                

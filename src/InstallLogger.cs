@@ -45,7 +45,8 @@ namespace InstallAssistant
         }
         private static void SetupLogFile()
         {
-            // To clear out all default listeners:
+            // Close the text file listener of an earlier log file, then clear out all default listeners:
+            if (Trace.Listeners["TextLogger"] != null) { Trace.Listeners["TextLogger"].Close(); }
             Trace.Listeners.Clear();
 
             // Add listener (to log the content of messages to a text file):

@@ -76,12 +76,22 @@ namespace InstallAssistant.Tests
         }
 
         /// <summary>
-        /// Writes a program that records its working directory and arguments in ran.txt.
+        /// Damages the cached package of an installed product, so that removing it fails.
         /// </summary>
-        protected string Script(string fileName)
+        protected void DamageCachedPackage(string productCode)
+        {
+            string path = Path.Combine(Folder, "store", productCode);
+            File.WriteAllLines(path, File.ReadAllLines(path).Where(line => !line.StartsWith("ProductCode=")));
+        }
+
+        /// <summary>
+        /// Writes a program that records its working directory and arguments in ran.txt, then exits
+        /// with exitCode.
+        /// </summary>
+        protected string Script(string fileName, int exitCode = 0)
         {
             string path = Path.Combine(Folder, fileName);
-            File.WriteAllText(path, "#!/bin/sh\necho \"$PWD $*\" > ran.txt\n");
+            File.WriteAllText(path, "#!/bin/sh\necho \"$PWD $*\" > ran.txt\nexit " + exitCode + "\n");
             Process.Start("chmod", "+x " + path).WaitForExit();
             return path;
         }

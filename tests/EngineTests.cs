@@ -35,6 +35,10 @@ namespace InstallAssistant.Tests
 
             Assert.Contains("Skipping uninstallation.\nDone with uninstallation tasks. Result = Success", Run(new UninstallTask { UseMsiExec = true, Arguments = product }));
             Assert.Contains("Result = Failed", Run(new UninstallTask { UseMsiExec = true, Arguments = product, FailIfProductNotFound = true }));
+
+            string damaged = Install("damaged.msi", "1.0");
+            DamageCachedPackage(damaged);
+            Assert.Contains("MSI Return Code: InstallFailure\nDone with uninstallation tasks. Result = Failed", Run(new UninstallTask { UseMsiExec = true, Arguments = damaged }));
         }
 
         [Fact]
@@ -47,6 +51,10 @@ namespace InstallAssistant.Tests
 
             Run(new UninstallTask { UseMsiExec = true, UpgradeCode = UpgradeCode, TargetVersion = "1.6" });
             Assert.Empty(Installed());
+
+            DamageCachedPackage(Install("damaged.msi", "1.0"));
+            Assert.Contains("Result = Success", Run(new UninstallTask { UseMsiExec = true, UpgradeCode = UpgradeCode, TargetVersion = "1.6" }));
+            Assert.Contains("Result = Failed", Run(new UninstallTask { UseMsiExec = true, UpgradeCode = UpgradeCode, TargetVersion = "1.6", FailIfProductNotFound = true }));
         }
 
         [Fact]
@@ -57,6 +65,8 @@ namespace InstallAssistant.Tests
 
             Assert.Contains("Skipping...\nDone with uninstallation tasks. Result = Success", Run(new UninstallTask { PathToExe = "missing.sh" }));
             Assert.Contains("Failed...\nDone with uninstallation tasks. Result = Failed", Run(new UninstallTask { PathToExe = "missing.sh", FailIfProductNotFound = true }));
+
+            Assert.Contains("Result = Failed", Run(new UninstallTask { PathToExe = Path.GetFileName(Script("failing.sh", 2)) }));
         }
 
         [Fact]
@@ -91,6 +101,12 @@ namespace InstallAssistant.Tests
 
             Assert.Contains("Result = Success", Run(new InstallTask { PathToExe = "setup.sh", Arguments = "-s" }));
             Assert.Equal(Folder + " -s", File.ReadAllText(Path.Combine(Folder, "ran.txt")).Trim());
+
+
+            Script("failing.sh", 1603);
+            Package("later.msi", "1.0");
+            Assert.Contains("Result = Failed", Run(new InstallTask { PathToExe = "failing.sh" }, new InstallTask { UseMsiExec = true, PathToExe = "later.msi" }));
+            Assert.Empty(Installed());
         }
 
         [Fact]

@@ -18,6 +18,8 @@ namespace InstallAssistant.Tests
             Assert.Equal(0, version.CompareTo("1.2.3.4"));
             Assert.Equal(1, version.CompareTo(VersionInfo.Parse("1.2.3")));
             Assert.Equal(-1, version.CompareTo("1.2.4"));
+            Assert.Equal(-1, VersionInfo.Parse("1.10").CompareTo("2.0"));
+            Assert.Equal(-1, VersionInfo.Parse("1.0.0.12").CompareTo("1.0.1"));
             Assert.Throws<ArgumentException>(() => VersionInfo.Parse("1.x"));
             Assert.Throws<ArgumentException>(() => version.CompareTo(4));
             Assert.Equal("v1.2 (3)", version.ToString("v{0}.{1} ({2})"));

@@ -56,12 +56,13 @@ namespace InstallAssistant.Configuration
       if (!string.IsNullOrWhiteSpace(ValueToCheck) && (!string.IsNullOrWhiteSpace(TargetValue)))
       {
         var expandedValueToCheck = Utility.ResolveExpression(ValueToCheck);
+        _installed = false;
         try
         {
           switch (PrerequisiteType)
           {
             case PrerequisiteType.File:
-              // A missing file leaves _installed as it was, so a fresh instance returns Fail.
+              // A missing file leaves _installed false, so the check returns Fail.
               if (System.IO.File.Exists(expandedValueToCheck))
               {
                 var installedVersion = FileVersionInfo.GetVersionInfo(expandedValueToCheck).GetVersionString();

@@ -166,15 +166,17 @@ namespace InstallAssistant.Configuration
       // Any type other than string or VersionInfo ends up null here and is rejected.
       if (compareTo == null) { throw new ArgumentException("Object type must be a version string or VersionInfo object", "obj"); }
 
-      // Ordering rests on ToInteger, so it shares that method's limits on part size.
-      int thisVersion = this.ToInteger();
-      int otherVersion = compareTo.ToInteger();
+      // The parts are compared in order, so a part of 10 or more can't spill into the one above.
+      int order = this._major.CompareTo(compareTo._major);
+      if (order == 0) { order = this._minor.CompareTo(compareTo._minor); }
+      if (order == 0) { order = this._revision.CompareTo(compareTo._revision); }
+      if (order == 0) { order = this._build.CompareTo(compareTo._build); }
 
-      if (thisVersion > otherVersion)
+      if (order > 0)
       {
         return 1;
       }
-      else if (thisVersion < otherVersion)
+      else if (order < 0)
       {
         return -1;
       }
