@@ -102,7 +102,6 @@ namespace InstallAssistant.Tests
             Assert.Contains("Result = Success", Run(new InstallTask { PathToExe = "setup.sh", Arguments = "-s" }));
             Assert.Equal(Folder + " -s", File.ReadAllText(Path.Combine(Folder, "ran.txt")).Trim());
 
-
             Script("failing.sh", 1603);
             Package("later.msi", "1.0");
             Assert.Contains("Result = Failed", Run(new InstallTask { PathToExe = "failing.sh" }, new InstallTask { UseMsiExec = true, PathToExe = "later.msi" }));
