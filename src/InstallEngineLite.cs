@@ -48,7 +48,7 @@ namespace InstallAssistant
             {
                 if(!string.IsNullOrWhiteSpace(installTask.TargetVersion) && !string.IsNullOrWhiteSpace(installTask.UpgradeCode))
                 {
-                    MisProduct existingProduct = ProductController.FindRelatedMISProducts(installTask.UpgradeCode).FirstOrDefault();
+                    MsiProduct existingProduct = ProductController.FindRelatedMsiProducts(installTask.UpgradeCode).FirstOrDefault();
 
                     if(existingProduct != null)
                     {
@@ -140,7 +140,7 @@ namespace InstallAssistant
 
                 try
                 {
-                    result = ProductController.InstallMisProduct(fullyQualifiedPath, task.Arguments, UILevel.None);
+                    result = ProductController.InstallMsiProduct(fullyQualifiedPath, task.Arguments, UILevel.None);
                 }
                 catch (Exception ex)
                 {
@@ -341,7 +341,7 @@ namespace InstallAssistant
                     {
                         InstallLogger.Instance.Log(string.Format("Empty upgrade code for task {0}. Calling MSI API UninstallProduct with Product Code {1}", uninstallTask.Description, uninstallTask.Arguments));
 
-                        var result = ProductController.UninstallMisProduct(uninstallTask.Arguments);
+                        var result = ProductController.UninstallMsiProduct(uninstallTask.Arguments);
 
                         InstallLogger.Instance.Log(string.Format("Uninstall task result for task {0} is {1}", uninstallTask.Description, result.ToString()));
 
@@ -386,7 +386,7 @@ namespace InstallAssistant
                     {
                         InstallLogger.Instance.Log(string.Format("Upgrade code is not empty and a target version exists for task {0}. Using MSI API to enum all existing versions", uninstallTask.Description));
 
-                        MisProduct existingProduct = ProductController.FindRelatedMISProducts(uninstallTask.UpgradeCode).FirstOrDefault();
+                        MsiProduct existingProduct = ProductController.FindRelatedMsiProducts(uninstallTask.UpgradeCode).FirstOrDefault();
                         if(existingProduct != null)
                         {
                             Version existingVersion = null;
@@ -415,7 +415,7 @@ namespace InstallAssistant
                             if (existingVersion < targetVersion)
                             {                                
                                 InstallLogger.Instance.Log(string.Format("Existing version is lower than target version for task {0}. Attempting to uninstall product in task {0}. Please wait... ", uninstallTask.Description), true);
-                                var result = ProductController.UninstallMisProduct(existingProduct.ProductCode);
+                                var result = ProductController.UninstallMsiProduct(existingProduct.ProductCode);
 
                                 InstallLogger.Instance.Log(string.Format("Uninstall task result for task {0} is {1}", uninstallTask.Description, result.ToString()),
                                     includeInUI: true,

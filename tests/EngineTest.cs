@@ -66,13 +66,13 @@ namespace InstallAssistant.Tests
         protected string Install(string fileName, string version)
         {
             string productCode = Package(fileName, version);
-            Assert.Equal(MsiReturnCodes.Success, ProductController.InstallMisProduct(Path.Combine(Folder, fileName), "", UILevel.None));
+            Assert.Equal(MsiReturnCodes.Success, ProductController.InstallMsiProduct(Path.Combine(Folder, fileName), "", UILevel.None));
             return productCode;
         }
 
         protected static string[] Installed()
         {
-            return ProductController.FindRelatedMISProducts(UpgradeCode).Select(p => p.ProductCode).ToArray();
+            return ProductController.FindRelatedMsiProducts(UpgradeCode).Select(p => p.ProductCode).ToArray();
         }
 
         /// <summary>

@@ -26,19 +26,19 @@ namespace InstallAssistant.Tests
         }
 
         [Fact]
-        public void MisProductReadsAnInstalledProduct()
+        public void MsiProductReadsAnInstalledProduct()
         {
             string productCode = Package("product.msi", "4.1.0");
-            ProductController.InstallMisProduct(Path.Combine(Folder, "product.msi"), "INSTALLDIR=/opt/product", UILevel.None);
+            ProductController.InstallMsiProduct(Path.Combine(Folder, "product.msi"), "INSTALLDIR=/opt/product", UILevel.None);
 
-            MisProduct product = new MisProduct(productCode);
+            MsiProduct product = new MsiProduct(productCode);
             Assert.Equal("4.1.0", product.VersionString);
             Assert.Equal("product", product.InstalledProductName);
             Assert.Equal("Tests", product.PublisherName);
             Assert.Equal("/opt/product", product.InstallLocation);
             Assert.Equal(DateTime.Today.ToString("yyyyMMdd"), product.InstallDate);
 
-            Assert.Equal(1605, Assert.Throws<ExternalException>(() => new MisProduct("{00000000-0000-0000-0000-000000000000}")).ErrorCode);
+            Assert.Equal(1605, Assert.Throws<ExternalException>(() => new MsiProduct("{00000000-0000-0000-0000-000000000000}")).ErrorCode);
         }
     }
 }

@@ -9,23 +9,23 @@ namespace InstallAssistant.Msi
   /// </summary>
   public static class ProductController
   {
-    public static IEnumerable<MisProduct> FindRelatedMISProducts(string upgradeCode)
+    public static IEnumerable<MsiProduct> FindRelatedMsiProducts(string upgradeCode)
     {
       StringBuilder productCode = new StringBuilder(39);
       for (int index = 0; (MsiReturnCodes)NativeMethods.MsiEnumRelatedProducts(upgradeCode, 0, index, productCode) == MsiReturnCodes.Success; index++)
       {
-        yield return new MisProduct(productCode.ToString());
+        yield return new MsiProduct(productCode.ToString());
       }
     }
 
-    public static MsiReturnCodes InstallMisProduct(string packagePath, string arguments, UILevel uiLevel)
+    public static MsiReturnCodes InstallMsiProduct(string packagePath, string arguments, UILevel uiLevel)
     {
       IntPtr window = IntPtr.Zero;
       NativeMethods.MsiSetInternalUI((int)uiLevel, ref window);
       return (MsiReturnCodes)NativeMethods.MsiInstallProduct(packagePath, arguments);
     }
 
-    public static MsiReturnCodes UninstallMisProduct(string productCode)
+    public static MsiReturnCodes UninstallMsiProduct(string productCode)
     {
       int size = 512;
       StringBuilder localPackage = new StringBuilder(size);

@@ -8,7 +8,7 @@ namespace InstallAssistant.Msi
   /// Holds install details of one Windows Installer product, looked up by product code or supplied
   /// directly.
   /// </summary>
-  public class MisProduct
+  public class MsiProduct
   {
     private string _versionString = string.Empty;
     private string _installLocation = string.Empty;
@@ -53,24 +53,24 @@ namespace InstallAssistant.Msi
       set { _productCode = value; }
     }
 
-    public MisProduct() { }
+    public MsiProduct() { }
 
-    public MisProduct(string productCode)
+    public MsiProduct(string productCode)
     {
       // ProductCode must be set first because every lookup below reads it.
       ProductCode = productCode;
-      VersionString = GetMisProductProperty("VersionString");
-      InstallDate = GetMisProductProperty("InstallDate");
-      InstallLocation= GetMisProductProperty("InstallLocation"); 
-      InstalledProductName = GetMisProductProperty("InstalledProductName");
+      VersionString = GetMsiProductProperty("VersionString");
+      InstallDate = GetMsiProductProperty("InstallDate");
+      InstallLocation= GetMsiProductProperty("InstallLocation"); 
+      InstalledProductName = GetMsiProductProperty("InstalledProductName");
       // The MSI property is named "Publisher" while the member is PublisherName.
-      PublisherName = GetMisProductProperty("Publisher");
+      PublisherName = GetMsiProductProperty("Publisher");
     }
 
     /// <summary>
     /// Takes values as given with no lookup, so no exception comes from Windows Installer.
     /// </summary>
-    public MisProduct(string versionString, string installLocation, string installedProductName, string publisherName, string installDate, string productCode)
+    public MsiProduct(string versionString, string installLocation, string installedProductName, string publisherName, string installDate, string productCode)
     {
       _versionString = versionString;
       _installLocation = installLocation;
@@ -80,7 +80,7 @@ namespace InstallAssistant.Msi
       _productCode = productCode;
     }
 
-    private string GetMisProductProperty(string property)
+    private string GetMsiProductProperty(string property)
     {
       const int MAX_SIZE = 512;
       // dataSize is passed by reference; the call may change it, so it is set fresh on every
