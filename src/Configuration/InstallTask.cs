@@ -86,17 +86,17 @@ namespace InstallAssistant.Configuration
               break;
             case PrerequisiteType.Registry:
               //Break up the registry key
-              var key = "";
-              // The last segment is the value name; "HKEY_LOCAL_MACHINE\Soft\Ver" gives key "Ver"
-              // and path "HKEY_LOCAL_MACHINE\Soft".
+              var valueName = "";
+              // The last segment is the value name; "HKEY_LOCAL_MACHINE\Soft\Ver" gives value
+              // name "Ver" and path "HKEY_LOCAL_MACHINE\Soft".
               var keyParts = expandedValueToCheck.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
               if (keyParts != null && keyParts.Length > 0)
-                key = keyParts[keyParts.Length - 1];
+                valueName = keyParts[keyParts.Length - 1];
 
               //Trim the key and value
               var keyPath = expandedValueToCheck.Substring(0, expandedValueToCheck.LastIndexOf('\\'));
               //Get the current value of the property being requested
-              var installedVersion2 = Microsoft.Win32.Registry.GetValue(keyPath, key, "N/A") as String;
+              var registryValue = Microsoft.Win32.Registry.GetValue(keyPath, valueName, "N/A") as String;
 
               foreach (var targetVersion in TargetValue.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
               {
@@ -105,7 +105,7 @@ namespace InstallAssistant.Configuration
                   //We can use the version to make the determination 
                   new Version(targetVersion);
 
-                  _installed = CompareVersion(installedVersion2, targetVersion);
+                  _installed = CompareVersion(registryValue, targetVersion);
                 }
                 catch
                 {
@@ -115,14 +115,14 @@ namespace InstallAssistant.Configuration
                       false,
                       LogMessageType.Normal);
 
-                  // A null installedVersion2 makes this throw, and the outer catch then returns
+                  // A null registryValue makes this throw, and the outer catch then returns
                   // Warning.
-                  _installed = installedVersion2.Equals(targetVersion, StringComparison.OrdinalIgnoreCase);
+                  _installed = registryValue.Equals(targetVersion, StringComparison.OrdinalIgnoreCase);
                 }
 
                 InstallLogger.Instance.Log(String.Format("Prerequisite task {0}, {1} does{2} match {3}.",
                           this.Description,
-                          installedVersion2,
+                          registryValue,
                           _installed ? string.Empty : "n't",
                           targetVersion),
                       false,
@@ -135,14 +135,14 @@ namespace InstallAssistant.Configuration
             case PrerequisiteType.OS:
               // Only the first result's Caption is used, and matching is a case-sensitive
               // substring test.
-              var mo = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem").Get().Cast<ManagementObject>().FirstOrDefault().GetPropertyValue("Caption") as String;
+              var osCaption = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem").Get().Cast<ManagementObject>().FirstOrDefault().GetPropertyValue("Caption") as String;
 
               foreach (var targetOs in TargetValue.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
               {
-                _installed = mo.Contains(targetOs);
+                _installed = osCaption.Contains(targetOs);
                 InstallLogger.Instance.Log(String.Format("Prerequisite task {0}, {1} does{2} contain {3}.",
                                                             Description,
-                                                            mo,
+                                                            osCaption,
                                                             _installed ? string.Empty : "n't",
                                                             targetOs),
                                                             false,

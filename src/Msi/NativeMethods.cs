@@ -20,7 +20,7 @@ namespace InstallAssistant.Msi
     static internal extern uint MsiInstallProduct(string packagePath, string commandLine);
 
     [DllImport("msi.dll", CharSet = CharSet.Auto, SetLastError = true)]
-    static internal extern uint MsiGetComponentPath(string productCode, string componentCode, [Out] StringBuilder valueBuf, ref int handle);
+    static internal extern uint MsiGetComponentPath(string productCode, string componentCode, [Out] StringBuilder valueBuf, ref int len);
 
     [DllImport("msi.dll", CharSet = CharSet.Auto, SetLastError = true)]
     static internal extern uint MsiSetInternalUI(Int32 UILevel, ref IntPtr handle);
